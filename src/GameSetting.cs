@@ -62,7 +62,7 @@ public class GameSetting : Singleton<GameSetting>
         // including 0.
         hint = PlayerPrefs.GetInt("hint", 1);
         sound = PlayerPrefs.GetInt("sound", 1);
-        sound = PlayerPrefs.GetInt("music", 1);
+        music = PlayerPrefs.GetInt("music", 1);
         cardMode = PlayerPrefs.GetInt("cardMode", 1);
         timeMoves = PlayerPrefs.GetInt("timeMoves", 1);
         leftHanded = PlayerPrefs.GetInt("leftHanded", 0);

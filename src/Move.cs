@@ -17,7 +17,7 @@ public class Move
     public int score;
     public bool reverse;
 
-    public static Move CreateMove(int from, int to, int count, bool flip, int score, bool reverse = false)
+    public static Move CreateMove(int from, int to, int count, bool flip, int score = 0, bool reverse = false)
     {
         Move move = new Move();
         move.from = from;
