@@ -32,7 +32,7 @@ public static class Scenes
         SceneManager.RegisterScene("main", BuildMain);
         SceneManager.RegisterScene("menu", BuildMenu);
         Resources.RegisterPrefab("Prefabs/normal/CardBase", BuildCard);
-        Resources.RegisterPrefab("Prefabs/normal/UI_Date", () => Fill(new GameObject("UI_Date").AddComponent<UIDate>()).gameObject);
+        Resources.RegisterPrefab("Prefabs/normal/UI_Date", BuildDate);
         Resources.RegisterPrefab("Prefabs/normal/UI_Daily2Item", () => Fill(new GameObject("UI_Daily2Item").AddComponent<UIDaily2Item>()).gameObject);
         Resources.RegisterPrefab("Prefabs/normal/UI_Daily3Item", () => Fill(new GameObject("UI_Daily3Item").AddComponent<UIDaily3Item>()).gameObject);
         Resources.RegisterPrefab("Prefabs/normal/UI_Daily3HistoryItem", () => Fill(new GameObject("UI_Daily3HistoryItem").AddComponent<UIDaily3HistoryItem>()).gameObject);
@@ -238,6 +238,7 @@ public static class Scenes
         Fill(gc.uiDaily);
         Nest(gc.uiDaily, "chengjiu", "oneBtn", "twoBtn", "threeBtn", "daily_close", "reward1", "reward2", "reward3",
             "daily_play1", "daily_play2", "daily_play3");
+        gc.uiDaily.daily_line.AddComponent<UISprite>();
         gc.uiDaily.chengjiu.SetActive(false);
         gc.uiDaily.uiGetCrown.gameObject.SetActive(false);
         gc.uiDaily2 = Fill(Dialog<UIDaily2>(root, "uiDaily2"));
@@ -276,6 +277,7 @@ public static class Scenes
         notice.PushDlg.SetActive(false);
         dialogs.Add(notice.PushDlg);
 
+        Child(root, "SoundManager").AddComponent<SoundManager>();
         Child(root, "CardDebug").AddComponent<CardDebug>().isDebugOn = debugDeal;
         Child(root, "myFps").AddComponent<myFps>();
         Child(root, "Delay").AddComponent<UISpriteAnimation>().gameObject.AddComponent<Delay>();
@@ -337,6 +339,16 @@ public static class Scenes
             card.particleList[i].SetActive(false);
         }
         return go;
+    }
+
+    static GameObject BuildDate()
+    {
+        UIDate date = Fill(new GameObject("UI_Date").AddComponent<UIDate>());
+        foreach (GameObject marker in new[] { date.uiCrownTong, date.uiCrown, date.uiPlatinumCrown, date.uiNewTip, date.uiSelected })
+        {
+            marker.SetActive(false);
+        }
+        return date.gameObject;
     }
 
     static AnimationClip Clip(float length, string endEvent)

@@ -217,7 +217,8 @@ public class MoveRule : Singleton<MoveRule>
         // Considers sites only and only for a single card; stacks always return false.
         if (cardList.Count == 1 && GameControl.gameControl != null)
         {
-            foreach (CardSite site in GameControl.gameControl.cardSiteList)
+            bool portrait = Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown;
+            foreach (CardSite site in portrait ? GameControl.gameControl.cardSiteList : GameControl.gameControl.cardSiteList_row)
             {
                 if (!sourceSlot.EqualTo(site) && site.CanDropCard(sourceCard))
                 {
