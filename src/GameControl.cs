@@ -215,7 +215,8 @@ public class GameControl : MonoBehaviour
         CountUnfinishedGame();
         gameType = GameType.normal;
         gameDateTime = DateTime.Today;
-        Deal(Shuffle(new System.Random()));
+        //调试牌局的牌堆顺序也固定
+        Deal(Shuffle(Singleton<CardDebug>.Instance.isDebugOn ? new System.Random(0) : new System.Random()));
     }
 
     public void StartDailyGame(DateTime date)
