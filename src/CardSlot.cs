@@ -328,6 +328,7 @@ public class CardSlot : MonoBehaviour
         // This pops from the matching card upward rather than from the top, so the hinted card can
         // sit anywhere in the stack.
         PopCards_video(cards[0],cards.Count);
+        FlipTopCard();
         Refresh();
         //添加历史记录
         Move move = Move.CreateMove(this.anchorIndex, target.anchorIndex, cards.Count, cards[0].flip);
@@ -451,17 +452,15 @@ public class CardSlot : MonoBehaviour
             Singleton<SoundManager>.Instance.PlaySound(dropCardSound);
             //添加历史记录
             Move move = Move.CreateMove(this.anchorIndex, target.anchorIndex, moveCtrl.cardList.Count,false);
-            Singleton<MoveHistory>.Instance.Add(move);
 
             CardBase card2 = GetTopCard();
             //这张牌未翻过，操作后翻牌。
             if (card2 != null && card2.flip == false)
             {
                 this.FlipTopCard();
-                // The flip is set on the move after it was added to the history, which relies on
-                // the history keeping this same object.
                 move.flip = true;
             }
+            Singleton<MoveHistory>.Instance.Add(move);
             moveCtrl.SetState(MoveCardCtrl.State.none);
             //移动完牌才检查游戏是否胜利
             if (!gameCtrl.CheckGameWin()) { gameCtrl.CheckGamePoint(); }

@@ -10,15 +10,6 @@ public class SoundManager : Singleton<SoundManager>
 
     void Awake()
     {
-        Init();
-    }
-
-    void Init()
-    {
-        if (soundSource != null)
-        {
-            return;
-        }
         soundSource = gameObject.AddComponent<AudioSource>();
         musicSource = gameObject.AddComponent<AudioSource>();
         musicSource.loop = true;
@@ -31,7 +22,6 @@ public class SoundManager : Singleton<SoundManager>
         {
             return;
         }
-        Init();
         AudioClip clip = Resources.Load<AudioClip>("Sounds/" + name);
         if (clip != null)
         {
@@ -41,7 +31,6 @@ public class SoundManager : Singleton<SoundManager>
 
     void Update()
     {
-        Init();
         bool on = Singleton<GameSetting>.Instance.music == 1;
         if (on && !musicSource.isPlaying && musicSource.clip != null)
         {
