@@ -170,35 +170,16 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
-    public static UIButton current;
-
     public List<EventDelegate> onClick = new List<EventDelegate>();
-
-    public bool isEnabled
-    {
-        get { return enabled; }
-        set
-        {
-            if (enabled == value) return;
-            enabled = value;
-            SetState(value ? State.Normal : State.Disabled, false);
-        }
-    }
 
     void OnClick()
     {
-        if (!enabled) return;
-        UIButton previous = current;
-        current = this;
-        EventDelegate.Execute(onClick);
-        current = previous;
+        if (enabled) EventDelegate.Execute(onClick);
     }
 }
 
 public class UIToggle : MonoBehaviour
 {
-    public static UIToggle current;
-
     public int group;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -222,10 +203,7 @@ public class UIToggle : MonoBehaviour
             }
 
             mValue = value;
-            UIToggle previous = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = previous;
         }
     }
 
@@ -300,19 +278,9 @@ public class UISpriteAnimation : MonoBehaviour
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
-    public float delay;
-    public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     float mFactor;
     float mDirection = 1f;     // 1 forward, -1 reverse
-    bool mStarted;
-    float mDelayLeft;
-
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
 
     public void PlayForward()
     {
@@ -324,60 +292,27 @@ public abstract class UITweener : MonoBehaviour
         Play(false);
     }
 
-    public void Play(bool forward)
+    void Play(bool forward)
     {
         mDirection = forward ? 1f : -1f;
-        if (!enabled)
-        {
-            mStarted = false;
-            enabled = true;
-        }
+        enabled = true;
     }
 
     // Back to the start of the current direction (0 forward, 1 reverse), sampled at once.
     public void ResetToBeginning()
     {
-        mStarted = false;
         mFactor = mDirection < 0f ? 1f : 0f;
-        Sample(mFactor, false);
+        OnUpdate(mFactor);
     }
 
-    public void Sample(float factor, bool isFinished)
-    {
-        OnUpdate(Mathf.Clamp01(factor), isFinished);
-    }
-
-    protected abstract void OnUpdate(float factor, bool isFinished);
+    // factor 0 is `from`, 1 is `to`, exactly.
+    protected abstract void OnUpdate(float factor);
 
     void Update()
     {
-        float dt = Time.deltaTime;
-        if (!mStarted)
-        {
-            mStarted = true;
-            mDelayLeft = delay;
-        }
-        if (mDelayLeft > 0f)
-        {
-            mDelayLeft -= dt;
-            if (mDelayLeft > 0f) return;
-            dt = -mDelayLeft;   // what is left of this frame after the delay
-            mDelayLeft = 0f;
-        }
-
-        mFactor += (duration > 0f ? dt / duration : 1f) * mDirection;
-
-        bool finished = mDirection > 0f ? mFactor >= 1f : mFactor <= 0f;
-        if (!finished)
-        {
-            Sample(mFactor, false);
-            return;
-        }
-
-        mFactor = mDirection > 0f ? 1f : 0f;
-        Sample(mFactor, true);
-        enabled = false;
-        EventDelegate.Execute(onFinished);
+        mFactor = Mathf.Clamp01(mFactor + (duration > 0f ? Time.deltaTime / duration : 1f) * mDirection);
+        OnUpdate(mFactor);
+        if (mFactor == (mDirection > 0f ? 1f : 0f)) enabled = false;
     }
 }
 
@@ -386,7 +321,7 @@ public class TweenPosition : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    protected override void OnUpdate(float factor, bool isFinished)
+    protected override void OnUpdate(float factor)
     {
         // exact ends, not a lerp result
         if (factor >= 1f) transform.localPosition = to;
@@ -400,7 +335,7 @@ public class TweenRotation : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    protected override void OnUpdate(float factor, bool isFinished)
+    protected override void OnUpdate(float factor)
     {
         if (factor >= 1f) transform.localEulerAngles = to;
         else if (factor <= 0f) transform.localEulerAngles = from;
@@ -413,7 +348,7 @@ public class TweenAlpha : UITweener
     public float from = 1f;
     public float to = 1f;
 
-    protected override void OnUpdate(float factor, bool isFinished)
+    protected override void OnUpdate(float factor)
     {
         float a = factor >= 1f ? to : factor <= 0f ? from : from + (to - from) * factor;
         UIWidget widget = GetComponent<UIWidget>();
@@ -467,12 +402,6 @@ public static class Localization
             mLanguage = value;
             PlayerPrefs.SetString(PrefKey, value);
         }
-    }
-
-    public static bool Exists(string key)
-    {
-        EnsureLoaded();
-        return key != null && mTable != null && mTable.ContainsKey(key);
     }
 
     // The value in the current language (the first language's when that cell is empty), or the key.
