@@ -37,7 +37,7 @@ public class ScreenTests
         return Prefs(kv.ToArray());
     }
 
-    // Wins through the rescue move a rewarded video earns (a resumed game's cards ignore taps).
+    // Wins through the rescue move a rewarded video earns.
     static void Win(Game g) => g.Run("click uiLaterBtn", "click video_bang", "click okBtn", "click video_bang", "wait 1");
 
     // Yesterday 400; today 755 and 300.
@@ -420,7 +420,7 @@ public class ScreenTests
 
     // Faults the jobs rest on.
 
-    // GameControl.Start resumes before the cards' Start, which resets clickable after the slots set it.
+    // A resumed game's cards answer taps: each card's Start runs before the slots first lay them out.
     [Fact]
     public void ResumedGameAnswersTaps()
     {
