@@ -308,6 +308,11 @@ public abstract class UITweener : MonoBehaviour
     // factor 0 is `from`, 1 is `to`, exactly.
     protected abstract void OnUpdate(float factor);
 
+    protected static Vector3 Lerp(Vector3 from, Vector3 to, float factor)
+    {
+        return factor >= 1f ? to : factor <= 0f ? from : from + (to - from) * factor;
+    }
+
     void Update()
     {
         mFactor = Mathf.Clamp01(mFactor + (duration > 0f ? Time.deltaTime / duration : 1f) * mDirection);
@@ -323,10 +328,7 @@ public class TweenPosition : UITweener
 
     protected override void OnUpdate(float factor)
     {
-        // exact ends, not a lerp result
-        if (factor >= 1f) transform.localPosition = to;
-        else if (factor <= 0f) transform.localPosition = from;
-        else transform.localPosition = from + (to - from) * factor;
+        transform.localPosition = Lerp(from, to, factor);
     }
 }
 
@@ -337,9 +339,7 @@ public class TweenRotation : UITweener
 
     protected override void OnUpdate(float factor)
     {
-        if (factor >= 1f) transform.localEulerAngles = to;
-        else if (factor <= 0f) transform.localEulerAngles = from;
-        else transform.localEulerAngles = from + (to - from) * factor;
+        transform.localEulerAngles = Lerp(from, to, factor);
     }
 }
 
