@@ -81,7 +81,8 @@ public class Driver
                 if (go != null && target != null) Drag(UnderFinger(go), UnderFinger(target));
                 break;
             case "key":
-                Input.PressKey(KeyCode.Escape);
+                if (w.Length > 1 && w[1] == "escape") Input.PressKey(KeyCode.Escape);
+                else Console.WriteLine("unknown key: " + line);
                 break;
             case "message":
                 if (go != null) go.SendMessage(w[2], w.Length > 3 ? w[3] : null);
