@@ -105,12 +105,15 @@ public class Driver
         return true;
     }
 
-    // The active object whose path ends with the name.
+    // The active object whose path ends with the name; NAME#N is the N-th of them.
     public static GameObject Find(string name)
     {
+        int n, at = name.LastIndexOf('#');
+        if (at > 0 && int.TryParse(name.Substring(at + 1), out n)) name = name.Substring(0, at);
+        else n = 1;
         foreach (GameObject go in Engine.objects)
         {
-            if (go.activeInHierarchy && ("/" + PathOf(go.transform)).EndsWith("/" + name))
+            if (go.activeInHierarchy && ("/" + PathOf(go.transform)).EndsWith("/" + name) && --n == 0)
             {
                 return go;
             }

@@ -39,7 +39,8 @@ public static class Scenes
     }
 
     // Fills every empty public field that holds a scene part with a new child named after the field
-    // (list items get the field name and their number); a part that is a dialog starts hidden.
+    // (list items get the field name and their number); a part that is a dialog starts hidden, a
+    // tween disabled until the game plays it.
     public static T Fill<T>(T c) where T : Component
     {
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -86,6 +87,7 @@ public static class Scenes
         if (t == typeof(Transform)) return go.transform;
         Component part = Fill(go.AddComponent(t));
         if (part is UIDialog) go.SetActive(false);
+        if (part is UITweener) ((UITweener)part).enabled = false;
         return part;
     }
 
@@ -236,6 +238,10 @@ public static class Scenes
         gc.uiDaily.UI_Hint = bottom.uiHintBtn;
         gc.uiDaily.videoDlg = video.gameObject;
         Fill(gc.uiDaily);
+        for (int i = 1; i < gc.uiDaily.uiDailyInfo.uiPageList.Count; i++)
+        {
+            gc.uiDaily.uiDailyInfo.uiPageList[i].SetActive(false);
+        }
         Nest(gc.uiDaily, "chengjiu", "oneBtn", "twoBtn", "threeBtn", "daily_close", "reward1", "reward2", "reward3",
             "daily_play1", "daily_play2", "daily_play3");
         gc.uiDaily.daily_line.AddComponent<UISprite>();

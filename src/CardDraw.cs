@@ -188,6 +188,12 @@ public class CardDraw : CardSlot {
 		return false;
 	}
 	
+	public override void OnDragCard(CardBase card){
+		if(GetTopCard() == card){
+			base.OnDragCard(card);
+		}
+	}
+	
 	public override bool OnDropCard(CardBase card){
 		if(base.OnDropCard(card)){
 			ExpandCards(2);
@@ -222,6 +228,7 @@ public class CardDraw : CardSlot {
 	
 		cardStack.Clear();
 		SetRefresh();
+		gameCtrl.CheckGamePoint();
 	}
 
 	public Vector3 getLeftPosition(){

@@ -328,10 +328,12 @@ public class CardSlot : MonoBehaviour
         // This pops from the matching card upward rather than from the top, so the hinted card can
         // sit anywhere in the stack.
         PopCards_video(cards[0],cards.Count);
+        CardBase card = GetTopCard();
+        bool flip = card != null && card.flip == false;
         FlipTopCard();
         Refresh();
         //添加历史记录
-        Move move = Move.CreateMove(this.anchorIndex, target.anchorIndex, cards.Count, cards[0].flip);
+        Move move = Move.CreateMove(this.anchorIndex, target.anchorIndex, cards.Count, flip);
         Singleton<MoveHistory>.Instance.Add(move);
     }
 

@@ -52,15 +52,14 @@ public class TotalStats : Singleton<TotalStats>
         /// <returns></returns>
         public string WinPercentage()
         {
-            // gameWon 0 short-circuits to "0%"; otherwise 3 of 7 rounds to 0.4286 and prints as
-            // 42.86%.
+            // gameWon 0 short-circuits to "0%"; otherwise 3 of 7 prints as 42.86%.
             if(gamePlayed == 0 || gameWon == 0)
             {
                 return "0%";
             }
             else
             {
-                return System.Math.Round((float)gameWon / gamePlayed, 4) * 100 + "%";
+                return System.Math.Round((float)gameWon / gamePlayed * 100, 2) + "%";
             }
         }
 

@@ -76,15 +76,14 @@ public class Stats : Singleton<Stats>
     }
 
     /// <summary>
-    /// Only the banked timeElapse is saved, so seconds since the last Pause are not included unless
-    /// Pause runs first.
+    /// The saved time includes the running clock, which keeps running.
     /// </summary>
     public string ToJsonString()
     {
         StatsData data = new StatsData();
         data.moves = moves;
         data.score = score;
-        data.timeElapse = timeElapse;
+        data.timeElapse = pause ? timeElapse : timeElapse + Utils.GetUnixTime() - startTime;
 
         return JsonConvert.SerializeObject(data);
     }

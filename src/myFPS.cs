@@ -75,6 +75,7 @@ public class myFps : MonoBehaviour
                 // Min and max cover the whole session, not just the last ten samples.
                 fpsCount = 0;
                 Singleton<FireBaseStats>.Instance.SendEvent("FPS", "min:" + minFps + "--avg:" + avgFps + "--max:" + maxFps,string.Empty); 
+                avgFps = 0;
 
             }
 

@@ -259,8 +259,8 @@ public class RuleTests : IDisposable
     [Fact]
     public void WinPercentageAndBestTimeText()
     {
-        var s = new TotalStats.Stats { gamePlayed = 7, gameWon = 3, bestTime = 3725 };
-        Assert.Equal("42.86%", s.WinPercentage());
+        var s = new TotalStats.Stats { gamePlayed = 6, gameWon = 1, bestTime = 3725 };
+        Assert.Equal("16.67%", s.WinPercentage());
         Assert.Equal("01:02:05", s.BestTime());
         Assert.Equal("0%", new TotalStats.Stats { gamePlayed = 4 }.WinPercentage());
         Assert.Equal("--:--", new TotalStats.Stats().BestTime());

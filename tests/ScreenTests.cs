@@ -11,6 +11,8 @@ using Xunit;
 public class ScreenTests
 {
     static readonly DateTime Today = DateTime.Today;
+    // The calendar's five rows don't reach the last days of some months.
+    static readonly bool TodayDrawn = (int)new DateTime(Today.Year, Today.Month, 1).DayOfWeek + Today.Day <= 35;
     static readonly string T = DateTime.Now.ToString("yyyy-M-d"), Y = DateTime.Now.AddDays(-1).ToString("yyyy-M-d");
 
     // A saved-data file from key, value pairs (objects saved as JSON).
@@ -93,7 +95,7 @@ public class ScreenTests
             string s = g.Show();
             Assert.Contains("hidden", s);
             Assert.Contains("uiTitle=\"" + Today.ToString("MMMM") + "\"", s);
-            Assert.Contains(" " + Today.Day + "!", s);
+            if (TodayDrawn) Assert.Contains(" " + Today.Day + "!", s);
 
             g.Run("click uiPageButtonPrv", "click UI_Date(Clone)", "click uiPlayButton");
             s = g.Show();
@@ -111,8 +113,10 @@ public class ScreenTests
             Assert.DoesNotContain("hidden", g.Show());
 
             // Info pages (Escape closes them first), the notify toggle, the score board button.
-            g.Run("click uiRankBtn", "click uiInfoButton", "click uiPageNextBtn");
+            g.Run("click uiRankBtn", "click uiInfoButton");
             List<GameObject> pages = g.gc.uiDaily.uiDailyInfo.uiPageList;
+            Assert.Equal(new[] { true, false, false, false }, pages.Select(p => p.activeSelf));
+            g.Run("click uiPageNextBtn");
             Assert.Equal(new[] { false, true, false, false }, pages.Select(p => p.activeSelf));
             g.Run("key escape", "wait 0.2");
             Assert.False(g.gc.uiDaily.uiDailyInfo.IsShowing());
@@ -136,7 +140,7 @@ public class ScreenTests
             g.Run("wait 4");
             Assert.False(g.gc.uiDaily.uiGetCrown.gameObject.activeSelf);
             string s = g.Show();
-            Assert.Contains(" " + Today.Day + "t", s);
+            if (TodayDrawn) Assert.Contains(" " + Today.Day + "t", s);
             Assert.Contains("uiMonthWinTimes=\"1\" uiAllWinTimes=\"1\"", s);
             g.Run("click uiCloseButton");
             Assert.DoesNotContain("hidden", g.Show());
@@ -228,6 +232,7 @@ public class ScreenTests
         {
             UIBottom bar = g.gc.uiBottom;
             Assert.True(bar.uiOptionTipGo.activeSelf);
+            Assert.Equal(bar.uiTween.from, bar.uiTween.transform.localPosition);
             g.Run("click uiUpDownBtn", "wait 1");
             Assert.Contains("menu:hidden", g.Show());
             Assert.Equal(bar.uiTween.to, bar.uiTween.transform.localPosition);
@@ -382,6 +387,10 @@ public class ScreenTests
             Assert.DoesNotContain("[event] FPS/", g.Output);
             g.driver.Wait(16);
             Assert.Matches(@"\[event\] FPS/min:[\d.]+--avg:[\d.]+--max:[\d.]+/", g.Output);
+            // the next report averages its own ten samples alone
+            g.driver.Wait(310);
+            Match second = Regex.Matches(g.Output, @"FPS/min:[\d.]+--avg:([\d.]+)--max:([\d.]+)")[1];
+            Assert.True(float.Parse(second.Groups[1].Value) <= float.Parse(second.Groups[2].Value));
         }
     }
 
@@ -455,7 +464,7 @@ public class ScreenTests
             Win(g);
             g.Run("click uiConformBtn_daily", "wait 3.5");
             Assert.Equal(10, Singleton<DataDaily>.Instance.GetIndex(Today.Year, Today.Month, Today.Day));
-            Assert.Contains(" " + Today.Day + "c", g.Show());
+            if (TodayDrawn) Assert.Contains(" " + Today.Day + "c", g.Show());
             Assert.Contains("uiAllWinTimes=\"0\"", g.Show());
         }
     }

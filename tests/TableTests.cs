@@ -130,6 +130,7 @@ public class TableTests
             while (g.gc.cardDeck.Count() > 0) g.Run("click stock");
             g.Run("click stock");
             Assert.Equal("", Pile(g, "waste"));
+            Assert.Equal(Stats.Instance.moves.ToString(), g.gc.uiMoves.text);
             Assert.Equal(stock, g.gc.cardDeck.cardStack.Select(c => c.name).ToList());
             g.Run("click stock");
             Assert.Equal(string.Join(" ", stock.Take(3)), Pile(g, "waste"));
@@ -163,6 +164,9 @@ public class TableTests
     {
         using (Game g = new Game())
         {
+            // only the waste's top card drags
+            g.Run("click stock", "click stock", "click stock", "drag 3H column7");
+            Assert.Equal("JH 3H AD", Pile(g, "waste"));
             g.Run("drag 3D column7");
             Assert.Equal("## ## ## ## ## ## 4S 3D", Pile(g, "column7"));
             Assert.Equal("## ## ## ## 2H", Pile(g, "column6"));
@@ -172,9 +176,9 @@ public class TableTests
             Assert.Equal("2D", Pile(g, "column1"));
             Assert.Equal("## 7C", Pile(g, "column2"));
             Assert.Equal(home, Card("2D").GetPosition());
-            Assert.Equal("1", g.gc.uiMoves.text);
+            Assert.Equal("4", g.gc.uiMoves.text);
             // turning 2H over scores as it does for a tap (+5)
-            Assert.Equal("5", g.gc.uiScore.text);
+            Assert.Equal("20", g.gc.uiScore.text);
         }
     }
 
@@ -242,6 +246,9 @@ public class TableTests
             Assert.Equal(0, Singleton<AdSdk>.Instance.helpCount);
             Assert.Equal("0", g.gc.uiBottom.video_lable.text);
             Assert.Equal("10", g.gc.uiScore.text);
+            // 2D uncovers no card: +10 for the foundation alone
+            g.Run("click video_bang", "click adsVedio/okBtn", "click stock", "click stock", "click stock", "click AD", "click video_bang");
+            Assert.Equal("45", g.gc.uiScore.text);
             Assert.DoesNotContain("[error]", g.Output);
         }
     }
@@ -328,13 +335,16 @@ public class TableTests
         string path, before;
         using (Game g = new Game())
         {
-            g.Run("click uiLaterBtn", "click 3D", "click stock");
+            g.Run("click uiLaterBtn", "click 3D");
+            Thread.Sleep(1100);
+            g.Run("click stock");
             before = State(g) + " moves " + g.gc.uiMoves.text;
             path = g.prefs;
         }
         using (Game g = new Game(prefs: path))
         {
             Assert.Equal(before, State(g) + " moves " + g.gc.uiMoves.text);
+            Assert.NotEqual("00:00", g.gc.uiTime.text);     // the clock played so far is saved
             g.Run("click uiUndoBtn", "click uiUndoBtn");
             Assert.Equal(24, g.gc.cardDeck.Count());
             Assert.Equal("## ## ## ## ## 3D", Pile(g, "column6"));
