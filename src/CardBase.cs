@@ -141,6 +141,7 @@ public class CardBase : MonoBehaviour {
 	/// update it.
 	/// </summary>
 	private Vector3 myPosition;
+	private float moveDuration;
 
 	public static CardBase Create(Transform  parent){
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/normal/CardBase"));
@@ -152,6 +153,7 @@ public class CardBase : MonoBehaviour {
 	
 	void Awake(){
 		myPosition = transform.localPosition;
+		moveDuration = tweenPosition.duration;
 		// The style comes from the global setting before Start runs. SetStyle is still needed to
 		// switch which style object is active.
 		style = Singleton<GameSetting>.Instance.style;
@@ -412,9 +414,8 @@ public class CardBase : MonoBehaviour {
 	public void MoveTo(Vector3 position, float speed = 1f){
 		tweenPosition.from = transform.localPosition;
 		myPosition = position;
-		// The duration is divided and stored back, so repeated calls with speed 2 keep halving it:
-		// 0.4, 0.2, 0.1 and so on. A speed of 0 gives infinity.
-		tweenPosition.duration = tweenPosition.duration/speed;
+		// The prefab's duration is divided, so repeated calls with speed 2 all last half of it.
+		tweenPosition.duration = moveDuration/speed;
 		// ResetToBeginning runs before `to` is set, while `from` already holds the current
 		// position, so the card starts moving from where it is now.
 		tweenPosition.ResetToBeginning();
@@ -470,7 +471,7 @@ public class CardBase : MonoBehaviour {
 	}
 	
 	void OnDragStart(){
-		if(!Clickable() || (!GameControl.gameControl.Clickable())){
+		if(!Dragable() || (GameControl.gameControl != null && !GameControl.gameControl.Clickable())){
 			return;
 		}
 

@@ -215,10 +215,10 @@ public class CardDraw : CardSlot {
 			// The stock receives the waste cards in the same order, so the oldest drawn card
 			// becomes its new top card at index 0.
 			gameCtrl.cardDeck.AddCards(cardStack);
-			anchorIndex = 5;
+			anchorIndex = 11;
 		}else{
 			gameCtrl.cardDeck_row.AddCards(cardStack);
-			anchorIndex = 11;
+			anchorIndex = 5;
 		}
 
 		// The move is recorded before the stack is cleared, since the count is read from the

@@ -325,24 +325,28 @@ public class TotalStats : Singleton<TotalStats>
             stats.gameWon += 1;
         }
 
-        // The streak grows only when the previous game was also a win; a loss does not clear it,
-        // and a first win after a loss leaves it unchanged.
-        if (result && stats.lastGameResult)
+        // The streak grows while wins follow wins; a first win after a loss starts it at 1 and a
+        // loss clears it.
+        if (result)
         {
-            stats.winningStreak += 1;
+            stats.winningStreak = stats.lastGameResult ? stats.winningStreak + 1 : 1;
+        }
+        else
+        {
+            stats.winningStreak = 0;
         }
 
         stats.lastGameResult = result;
 
-        // The first game seeds the best moves, score and time even if it was lost, and later games
-        // then have to beat it.
-        if (stats.bestMoves == 0)
+        // The first game seeds the best score even if it was lost; best moves and time come from
+        // won games only. Later games then have to beat them.
+        if (result && stats.bestMoves == 0)
         {
             stats.bestMoves = moves;
         }
 
         // A 0 result is skipped so it cannot replace a real best, since 0 means unset.
-        if (moves != 0 && stats.bestMoves > moves)
+        if (result && moves != 0 && stats.bestMoves > moves)
         {
             stats.bestMoves = moves;
         }
@@ -357,12 +361,12 @@ public class TotalStats : Singleton<TotalStats>
             stats.bestScore = score;
         }
 
-        if (stats.bestTime == 0)
+        if (result && stats.bestTime == 0)
         {
             stats.bestTime = time;
         }
 
-        if (time != 0 && stats.bestTime > time)
+        if (result && time != 0 && stats.bestTime > time)
         {
             stats.bestTime = time;
         }

@@ -177,14 +177,15 @@ public class Stats : Singleton<Stats>
     public void SetWin()
     {
         // Integer division: the time bonus is 0 once timeElapse exceeds 300 and the move bonus is
-        // 0 past 52 moves; either value being 0 throws DivideByZeroException.
-        this.score = this.score + (300 / this.timeElapse) * 80 + (52 / this.moves) * 300;
+        // 0 past 52 moves; a win inside the first second counts as one second.
+        this.score = this.score + (300 / System.Math.Max(this.timeElapse, 1)) * 80 + (52 / this.moves) * 300;
     }
 
     public void Pause()
     {
-        // With startTime 0 there is no running period to bank, so only the flag changes.
-        if(startTime != 0)
+        // With startTime 0, or when already paused, there is no running period to bank, so only
+        // the flag changes.
+        if(startTime != 0 && !pause)
         {
             timeElapse += Utils.GetUnixTime() - startTime;
             

@@ -61,9 +61,9 @@ public class UIDaily : UIDialog {
         EventDelegate.Set(video_Plus.onClick, OnVideoPlusBtn);
 
         // init date object
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 6; i++)
         {
-            // Builds a fixed 5x7 grid of 35 cells, rows 70 units apart going down and columns 80
+            // Builds a fixed 6x7 grid of 42 cells, rows 70 units apart going down and columns 80
             // apart. ShowMonthData indexes this list as i * 7 + j, so the order of insertion must
             // stay row by row.
             int dy = i * -70;
@@ -131,9 +131,8 @@ public class UIDaily : UIDialog {
         {
             // 做一些根据下一天的索引不同,显示不同的进度条,以及对应挑战的难度
             int dailyIndex = Singleton<DataDaily>.Instance.GetIndex(selectedDate.year, selectedDate.month, selectedDate.day);
-            // Codes outside the listed set leave the bar and markers as they were. Only -1 resets
-            // the y and j markers; the 0/1/2 case changes t alone, so y and j keep whatever state
-            // an earlier selection left them in.
+            // Codes outside the listed set leave the bar and markers as they were. Each listed code
+            // sets all three markers.
             switch (dailyIndex)
             {
                 case -1:
@@ -152,6 +151,10 @@ public class UIDaily : UIDialog {
 
                     t1.SetActive(false);
                     t2.SetActive(true);
+                    y1.SetActive(true);
+                    y2.SetActive(false);
+                    j1.SetActive(true);
+                    j2.SetActive(false);
                     break;
                 case 10:
                 case 12:
@@ -162,6 +165,8 @@ public class UIDaily : UIDialog {
                     t2.SetActive(true);
                     y1.SetActive(false);
                     y2.SetActive(true);
+                    j1.SetActive(true);
+                    j2.SetActive(false);
                     break;
                 case 120:
                     daily_line.GetComponent<UISprite>().fillAmount = 1f;
@@ -382,6 +387,11 @@ public class UIDaily : UIDialog {
     {
         // Sets up the difficulty picker. Levels already done show DONE, are disabled and hide
         // their reward. The comment on case -1 does not match the code: all three are enabled.
+        // With no day selected there is nothing to play.
+        if (selectedDate == null)
+        {
+            return;
+        }
         int dailyIndex = Singleton<DataDaily>.Instance.GetIndex(selectedDate.year, selectedDate.month, selectedDate.day);
 
         // Any other index leaves the buttons as the previous selection set them, but the picker
@@ -553,11 +563,17 @@ public class UIDaily : UIDialog {
     }
 
     /// <summary>
-    /// Lays out the month on the 35-cell grid, starting at the weekday of the 1st. For example, a
+    /// Lays out the month on the 42-cell grid, starting at the weekday of the 1st. For example, a
     /// month starting on a Wednesday (offset 3) with 31 days fills cells 3 to 33.
     /// </summary>
     private void ShowMonthData(int year, int month)
     {
+        // The cells are reused for each month, so a selection made in another month is dropped.
+        if (selectedDate != null && (selectedDate.year != year || selectedDate.month != month))
+        {
+            selectedDate.SetSelected(false);
+            selectedDate = null;
+        }
         showingYear = year;
         showingMonth = month;
 
@@ -585,13 +601,12 @@ public class UIDaily : UIDialog {
         uiMonthWinTimes.text = dailyData.GetCompleteCount(year, month).ToString();
         uiAllWinTimes.text = dailyData.allTimeCrown.ToString();
 
-        // Only five rows exist, so a month that needs a sixth row (offset + count > 35) has its
-        // last days left undrawn.
-        for (int i = 0; i < 5; i++)
+        // Six rows hold any month, e.g. 31 days starting on a Saturday (offset 6) fill cells 6 to 36.
+        for (int i = 0; i < 6; i++)
         {
             for (int j = 0; j < 7; j++)
             {
-                firstdataindex = i * 7 + j;     //0-34
+                firstdataindex = i * 7 + j;     //0-41
 
                 UIDate daily = this.dateList[firstdataindex];
 
@@ -653,8 +668,7 @@ public class UIDaily : UIDialog {
                     if (newday)
                     {
                         // The first new (unplayed) day is auto-selected only when nothing has been
-                        // selected yet, so a selection made earlier survives redraws and page
-                        // changes.
+                        // selected yet, so a selection made earlier survives redraws of its month.
                         if (selectedDate == null)
                         {
                             selectedDate = daily;
@@ -669,7 +683,7 @@ public class UIDaily : UIDialog {
         if (month == DateTime.Today.Month)
         {
             // The new-tip marker shows only on today, and only until today is solved. The bound
-            // check guards the 35-cell grid.
+            // check guards the 42-cell grid.
             if (!dailyData.Solved(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day) && todayindex < dateList.Count)
             {
                 dateList[todayindex].ShowNewTip(true);

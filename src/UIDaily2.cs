@@ -138,12 +138,14 @@ public class UIDaily2 : UIDialog {
 
 		List<ScoreData> scoreList = Singleton<ScoreStats>.Instance.GetTodayTopScore ();
 
-		// Rows past the number of records keep what they showed before. They are only cleared in
-		// Awake.
+		// Rows past the number of records are cleared.
 		for (int i = 0; i < scoreList.Count && i < todayList.Count; i++) {
 			UIDaily2Item item = todayItemList [i];
 			bool top = (i == 0);
 			item.SetData (scoreList [i].date, scoreList [i].score, top);
+		}
+		for (int i = scoreList.Count; i < todayList.Count; i++) {
+			todayItemList [i].SetEmpty ();
 		}
 
 	}
@@ -169,6 +171,7 @@ public class UIDaily2 : UIDialog {
 		// do not stay lit.
 		foreach (UIToggle toggle in uiDay7Toggle) { // 技巧:重置
 			toggle.value = false;
+			toggle.gameObject.SetActive (true);
 		}
 		foreach (GameObject go in uiDay7Record) { // 技巧:重置
 			go.SetActive (false);
@@ -181,16 +184,15 @@ public class UIDaily2 : UIDialog {
 		for (int i = 0; i < scoreList.Count && i < day7List.Count; i++) {
 
 			ScoreData data = scoreList [i];
-			// Milestone crowns light up when day 1, day 3 or day 7 in the list has a score. They
-			// are never reset here, so once lit they stay on until the next Awake.
-			if (i == 0 && data.score > 0) {
-				uiCrown01.value = true; // 技巧,满足上面条件的天,已亮
+			// Milestone crowns are lit while day 1, day 3 or day 7 in the list has a score.
+			if (i == 0) {
+				uiCrown01.value = data.score > 0; // 技巧,满足上面条件的天,已亮
 			}
-			if (i == 2 && data.score > 0) {
-				uiCrown03.value = true;
+			if (i == 2) {
+				uiCrown03.value = data.score > 0;
 			}
-			if (i == 6 && data.score > 0) {
-				uiCrown07.value = true;
+			if (i == 6) {
+				uiCrown07.value = data.score > 0;
 			}
 			uiDay7Toggle [i].value = data.score > 0;
 
@@ -205,8 +207,8 @@ public class UIDaily2 : UIDialog {
 		}
 
 		if (topRecord != -1) { // 技巧:注意:用来统计最好成绩的第几次
-			// The best day shows its record marker in place of its toggle. The toggle stays hidden
-			// afterwards, because the reset only clears its value.
+			// The best day shows its record marker in place of its toggle, until the reset above
+			// shows the toggle again.
 			uiDay7Toggle [topRecord].gameObject.SetActive (false);
 			uiDay7Record [topRecord].SetActive (true);
 		}

@@ -218,7 +218,7 @@ public class UIGameWin : MonoBehaviour
             int aDay = Singleton<DataDaily>.Instance.GetIndex(dt.Year, dt.Month, dt.Day);
             // daily_index selects which of three daily slots was won; the stored value folds it
             // into the digits already won that day, with one case per earlier combination. For
-            // example, a stored 1 plus a win in slot 0 saves 10.
+            // example, a stored 1 plus a win in slot 0 saves 10; a slot won again keeps the value.
             switch (Singleton<AdSdk>.Instance.daily_index)
             {
 			
@@ -236,7 +236,7 @@ public class UIGameWin : MonoBehaviour
 					{
 						Singleton<DataDaily>.Instance.SetTodayIndex(dt.Year, dt.Month, dt.Day, 120);
 					}
-					else
+					else if (aDay == -1)
 					{
 						Singleton<DataDaily>.Instance.SetTodayIndex(dt.Year, dt.Month, dt.Day, 0);
 					}
@@ -254,7 +254,7 @@ public class UIGameWin : MonoBehaviour
 					{
 						Singleton<DataDaily>.Instance.SetTodayIndex(dt.Year, dt.Month, dt.Day, 120);
 					}
-					else
+					else if (aDay == -1)
 					{
 						Singleton<DataDaily>.Instance.SetTodayIndex(dt.Year, dt.Month, dt.Day, 1);
 					}
@@ -272,7 +272,7 @@ public class UIGameWin : MonoBehaviour
 					{
 						Singleton<DataDaily>.Instance.SetTodayIndex(dt.Year, dt.Month, dt.Day, 120);
 					}
-					else
+					else if (aDay == -1)
 					{
 						Singleton<DataDaily>.Instance.SetTodayIndex(dt.Year, dt.Month, dt.Day, 2);
 					}

@@ -177,6 +177,9 @@ public class RuleTests : IDisposable
         s.FromJsonString("{\"score\":100,\"moves\":26,\"timeElapse\":150}");
         s.SetWin();
         Assert.Equal(100 + 2 * 80 + 2 * 300, s.score);
+        s.FromJsonString("{\"score\":0,\"moves\":52,\"timeElapse\":0}");
+        s.SetWin();                                         // won inside the first second
+        Assert.Equal(300 * 80 + 300, s.score);
 
         s.FromJsonString("{\"score\":5,\"moves\":1,\"timeElapse\":1}");
         s.MinusScore(3);
@@ -202,6 +205,8 @@ public class RuleTests : IDisposable
         string shown = s.time;
         Thread.Sleep(1100);
         Assert.Equal(shown, s.time);
+        s.Pause();                                          // paused again: nothing more to bank
+        Assert.Equal(banked, s.timeElapse);
         s.StartCounting();
         s.Pause();
         Assert.InRange(s.timeElapse, banked, banked + 1);   // the paused second is not counted
@@ -214,13 +219,15 @@ public class RuleTests : IDisposable
     {
         TotalStats ts = Singleton<TotalStats>.Instance;
         TotalStats.Stats d1 = ts.GetDraw1Stats();
-        ts.SetGameStats(1, false, 400, 100, 300);           // the first game seeds the bests
-        Assert.Equal((400, 100, 300, 0), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
-        ts.SetGameStats(1, true, 500, 120, 200);            // a win after a loss: no streak yet
-        Assert.Equal((500, 100, 200, 0), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
+        ts.SetGameStats(1, false, 400, 100, 300);           // a loss seeds the best score only
+        Assert.Equal((400, 0, 0, 0), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
+        ts.SetGameStats(1, true, 500, 120, 200);            // a win after a loss starts the streak
+        Assert.Equal((500, 120, 200, 1), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
         ts.SetGameStats(1, true, 0, 0, 0);                  // zeros never beat a best
-        Assert.Equal((500, 100, 200, 1), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
-        Assert.Equal((3, 2, 900), (d1.gamePlayed, d1.gameWon, d1.cumulativeScore));
+        Assert.Equal((500, 120, 200, 2), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
+        ts.SetGameStats(1, false, 100, 50, 50);             // a loss ends the streak and sets no best
+        Assert.Equal((500, 120, 200, 0), (d1.bestScore, d1.bestMoves, d1.bestTime, d1.winningStreak));
+        Assert.Equal((4, 2, 1000), (d1.gamePlayed, d1.gameWon, d1.cumulativeScore));
     }
 
     [Fact]

@@ -11,8 +11,6 @@ using Xunit;
 public class ScreenTests
 {
     static readonly DateTime Today = DateTime.Today;
-    // The calendar's five rows don't reach the last days of some months.
-    static readonly bool TodayDrawn = (int)new DateTime(Today.Year, Today.Month, 1).DayOfWeek + Today.Day <= 35;
     static readonly string T = DateTime.Now.ToString("yyyy-M-d"), Y = DateTime.Now.AddDays(-1).ToString("yyyy-M-d");
 
     // A saved-data file from key, value pairs (objects saved as JSON).
@@ -95,7 +93,10 @@ public class ScreenTests
             string s = g.Show();
             Assert.Contains("hidden", s);
             Assert.Contains("uiTitle=\"" + Today.ToString("MMMM") + "\"", s);
-            if (TodayDrawn) Assert.Contains(" " + Today.Day + "!", s);
+            Assert.Contains(" " + Today.Day + "!", s);
+            // A day picked in the month before is let go when the page turns.
+            g.Run("click uiPageButtonPrv", "click UI_Date(Clone)#28", "click uiPageButtonNext");
+            Assert.Contains("uiDayTitle=\"" + Today.ToString("MMMM") + " 1\"", g.Show());
 
             g.Run("click uiPageButtonPrv", "click UI_Date(Clone)", "click uiPlayButton");
             s = g.Show();
@@ -140,7 +141,7 @@ public class ScreenTests
             g.Run("wait 4");
             Assert.False(g.gc.uiDaily.uiGetCrown.gameObject.activeSelf);
             string s = g.Show();
-            if (TodayDrawn) Assert.Contains(" " + Today.Day + "t", s);
+            Assert.Contains(" " + Today.Day + "t", s);
             Assert.Contains("uiMonthWinTimes=\"1\" uiAllWinTimes=\"1\"", s);
             g.Run("click uiCloseButton");
             Assert.DoesNotContain("hidden", g.Show());
@@ -440,6 +441,35 @@ public class ScreenTests
         }
     }
 
+    // A day that was the week's best shows its marker again once another day beats it.
+    [Fact]
+    public void ScoreBoardGivesTheFormerBestDayItsMarkerBack()
+    {
+        using (Game g = new Game(prefs: NearWin(false, 0, "day7Status", Enumerable.Range(-1, 7).Select(i =>
+            new { score = i == -1 ? 400 : 0, date = DateTime.Now.AddDays(i).ToString("yyyy-M-d") }))))
+        {
+            g.Run("click uiLaterBtn", "click uiGameBtn", "click uiGameTipBox/uiScoreBtn", "click uiDaily2/uiConfirmBtn", "wait 1",
+                "click KD", "wait 1", "click uiConformBtn", "click uiGameBtn", "click uiGameTipBox/uiScoreBtn");
+            UIDaily2 board = g.gc.uiDaily2;
+            Assert.True(board.uiDay7Toggle[0].gameObject.activeSelf && board.uiDay7Toggle[0].value);
+            Assert.Equal(new[] { false, true }, board.uiDay7Record.Take(2).Select(r => r.activeSelf));
+        }
+    }
+
+    // With every day played none is picked, and Play waits for a tapped day.
+    [Fact]
+    public void DailyPlayWaitsForATappedDayWhenEveryDayHasProgress()
+    {
+        using (Game g = new Game(prefs: Prefs(Today.Year + "_" + Today.Month, Enumerable.Repeat(0, 31))))
+        {
+            g.Run("click uiLaterBtn", "click uiRankBtn", "click uiPlayButton");
+            Assert.DoesNotContain("[oneBtn", g.Show());
+            g.Run("click UI_Date(Clone)", "click uiPlayButton");
+            Assert.Contains("[oneBtn off] [twoBtn]", g.Show());
+            Assert.DoesNotContain("[error]", g.Output);
+        }
+    }
+
     [Fact]
     public void DailyDealIsFixedByDateAndLevel()
     {
@@ -455,16 +485,18 @@ public class ScreenTests
         Assert.NotEqual(deal("oneBtn"), deal("twoBtn"));
     }
 
-    [Fact]
-    public void SecondDailyLevelTurnsTheBronzeCrownGold()
+    [Theory]
+    [InlineData(1, 0)]      // level one done every day this month, level two won
+    [InlineData(0, 10)]     // levels one and two done, level one won again
+    public void SecondDailyLevelTurnsTheBronzeCrownGold(int level, int done)
     {
-        string key = Today.Year + "_" + Today.Month;   // level one done every day this month
-        using (Game g = new Game(prefs: NearWin(true, 1, key, Enumerable.Repeat(0, 31))))
+        string key = Today.Year + "_" + Today.Month;
+        using (Game g = new Game(prefs: NearWin(true, level, key, Enumerable.Repeat(done, 31))))
         {
             Win(g);
             g.Run("click uiConformBtn_daily", "wait 3.5");
             Assert.Equal(10, Singleton<DataDaily>.Instance.GetIndex(Today.Year, Today.Month, Today.Day));
-            if (TodayDrawn) Assert.Contains(" " + Today.Day + "c", g.Show());
+            Assert.Contains(" " + Today.Day + "c", g.Show());
             Assert.Contains("uiAllWinTimes=\"0\"", g.Show());
         }
     }

@@ -396,7 +396,9 @@ public class TableTests
 
             while (g.gc.cardDeck.Count() > 0) g.Run("click stock");
             string waste = Order(g.gc.cardDraw);
-            g.Run("click stock", "click uiUndoBtn");
+            g.Run("click stock");
+            Assert.Equal(11, Singleton<MoveHistory>.Instance.Get().Last().to);   // this layout's stock
+            g.Run("click uiUndoBtn");
             Assert.Equal(waste, Order(g.gc.cardDraw));
             Assert.Equal(0, g.gc.cardDeck.Count());
             Assert.DoesNotContain("[error]", g.Output);
