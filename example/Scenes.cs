@@ -134,7 +134,7 @@ public static class Scenes
     static void BuildMenu()
     {
         dialogs.Clear();
-        cardTyoe menu = Fill(Dialog<cardTyoe>(new GameObject("UI Root"), "cardTyoe"));
+        CardType menu = Fill(Dialog<CardType>(new GameObject("UI Root"), "CardType"));
         Nest(menu, "exit_panel", "exit_yes", "exit_no");
         menu.exit_panel.SetActive(false);
     }
@@ -205,7 +205,7 @@ public static class Scenes
         Nest(curAds, "ExitPanel", "freeCellBtn1", "spiderBtn1", "collictionBtn1", "yesBtn", "NoBtn");
         curAds.gameObject.SetActive(false);
         gc.curAds = curAds;
-        AdsVedio video = Fill(Dialog<AdsVedio>(root, "adsVedio"));
+        AdsVideo video = Fill(Dialog<AdsVideo>(root, "adsVideo"));
         video.gameObject.SetActive(false);
 
         UIBottom bottom = Dialog<UIBottom>(root, "uiBottom");

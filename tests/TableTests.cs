@@ -233,9 +233,9 @@ public class TableTests
         using (Game g = new Game())
         {
             g.Run("click video_bang");
-            Assert.Contains("[adsVedio]", g.Show());
-            g.Run("click adsVedio/okBtn");
-            Assert.DoesNotContain("[adsVedio]", g.Show());
+            Assert.Contains("[adsVideo]", g.Show());
+            g.Run("click adsVideo/okBtn");
+            Assert.DoesNotContain("[adsVideo]", g.Show());
             Assert.Contains("[ad] rewarded video", g.Output);
             Assert.Equal(1, Singleton<AdSdk>.Instance.helpCount);
 
@@ -247,7 +247,7 @@ public class TableTests
             Assert.Equal("0", g.gc.uiBottom.video_lable.text);
             Assert.Equal("10", g.gc.uiScore.text);
             // 2D uncovers no card: +10 for the foundation alone
-            g.Run("click video_bang", "click adsVedio/okBtn", "click stock", "click stock", "click stock", "click AD", "click video_bang");
+            g.Run("click video_bang", "click adsVideo/okBtn", "click stock", "click stock", "click stock", "click AD", "click video_bang");
             Assert.Equal("45", g.gc.uiScore.text);
             Assert.DoesNotContain("[error]", g.Output);
         }

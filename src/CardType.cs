@@ -2,7 +2,7 @@ using UnityEngine;
 
 using UnityEngine.SceneManagement;
 
-public class cardTyoe : MonoBehaviour {
+public class CardType : MonoBehaviour {
 
     public UIButton btnSolitaire;
     public UIButton btnSpider;

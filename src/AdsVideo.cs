@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Rewarded-video prompt. Either button hides it; only OK shows the ad.
 /// </summary>
-public class AdsVedio : MonoBehaviour {
+public class AdsVideo : MonoBehaviour {
 
     public UIButton okBtn;
     public UIButton closeBtn;
