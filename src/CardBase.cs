@@ -10,7 +10,7 @@ using UnityEngine;
 public class CardBase : MonoBehaviour {
 	public enum Suit{Diamonds, Hearts, Spades, Clubs};
 	/// <summary>
-	/// ide is the resting state. Clickable() requires it, while Dragable() also allows shake.
+	/// ide is the resting state. Clickable() requires it, while Draggable() also allows shake.
 	/// </summary>
 	public enum State{ide, click, drag, shake, move, flip, auto_move};
 	/// <summary>
@@ -471,7 +471,7 @@ public class CardBase : MonoBehaviour {
 	}
 	
 	void OnDragStart(){
-		if(!Dragable() || (GameControl.gameControl != null && !GameControl.gameControl.Clickable())){
+		if(!Draggable() || (GameControl.gameControl != null && !GameControl.gameControl.Clickable())){
 			return;
 		}
 
@@ -485,7 +485,7 @@ public class CardBase : MonoBehaviour {
 			return;
 		}
 
-		slot.OnDraging(this, delta*scaleDiff);
+		slot.OnDragging(this, delta*scaleDiff);
 	}	
 
 	void OnDragEnd() {
@@ -496,7 +496,7 @@ public class CardBase : MonoBehaviour {
 		slot.OnDropCard(this);
 	}
 	
-	public bool Dragable(){
+	public bool Draggable(){
 		if(!clickable){
 			return false;
 		}

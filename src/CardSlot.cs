@@ -405,7 +405,7 @@ public class CardSlot : MonoBehaviour
     //时机: 在卡牌按下，移动后执行。
     public virtual void OnDragCard(CardBase card)
     {
-        if (!card.Dragable())
+        if (!card.Draggable())
         {
             return;
         }
@@ -423,7 +423,7 @@ public class CardSlot : MonoBehaviour
 
     //功能: 移动卡牌
     //时机: 拖拽过程中执行。
-    public virtual void OnDraging(CardBase card, Vector2 delta)
+    public virtual void OnDragging(CardBase card, Vector2 delta)
     {
         moveCtrl.Move(new Vector3(delta.x, delta.y, 0));
     }
@@ -607,7 +607,7 @@ public class CardSlot : MonoBehaviour
    }
 
     //功能: 视频提示时，从指定卡牌开始弹出一定数量的卡牌。
-    public List<CardBase> PopCards_video(CardBase car,int num)
+    public List<CardBase> PopCards_video(CardBase card,int num)
     {
         // Returns null when the stack is too short or the card is not in it, so callers must
         // handle null.
@@ -616,12 +616,11 @@ public class CardSlot : MonoBehaviour
             return null;
         }
        
-        List<CardBase> list = new List<CardBase>();
         for (int i = 0; i < cardStack.Count; i++)
         {
-            if (cardStack[i].suit == car.suit && cardStack[i].rank == car.rank)
+            if (cardStack[i].suit == card.suit && cardStack[i].rank == card.rank)
             {
-                list = cardStack.GetRange(i, num);
+                List<CardBase> list = cardStack.GetRange(i, num);
                 cardStack.RemoveRange(i, num);
                 return list;
             }
@@ -644,10 +643,9 @@ public class CardSlot : MonoBehaviour
             return null;
         }
 
-        List<CardBase> list = new List<CardBase>();
-        int idnex = cardStack.Count - num;
-        list = cardStack.GetRange(idnex, num);
-        cardStack.RemoveRange(idnex, num);
+        int index = cardStack.Count - num;
+        List<CardBase> list = cardStack.GetRange(index, num);
+        cardStack.RemoveRange(index, num);
         return list;
     }
 

@@ -15,7 +15,7 @@ public class CardSolvableItem
 		int rawSuit = int.Parse(split[0]);
 		int rawRank = int.Parse(split[1]);
 
-		suit = (CardBase.Suit)TranslateIxveTorSuit(rawSuit);
+		suit = (CardBase.Suit)TranslateSuit(rawSuit);
 		rank = rawRank;
 	}
 
@@ -23,7 +23,7 @@ public class CardSolvableItem
 	/// Maps the outside suit number to CardBase.Suit order, e.g. 0 becomes 2 and 3 becomes 0; any
 	/// other input returns 0.
 	/// </summary>
-	private int TranslateIxveTorSuit(int s)
+	private int TranslateSuit(int s)
 	{
 		int result = 0;
 		switch (s)

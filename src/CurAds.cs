@@ -20,8 +20,8 @@ public class CurAds : MonoBehaviour
         EventDelegate.Set(this.freeCellBtn1.onClick, this.OnFreeCellBtnClick);
         EventDelegate.Set(this.spiderBtn.onClick, this.OnSpiderBtnClick);
         EventDelegate.Set(this.spiderBtn1.onClick, this.OnSpiderBtnClick);
-        EventDelegate.Set(this.collictionBtn.onClick, this.OnCollictionBtnClick);
-        EventDelegate.Set(this.collictionBtn1.onClick, this.OnCollictionBtnClick);
+        EventDelegate.Set(this.collictionBtn.onClick, this.OnCollectionBtnClick);
+        EventDelegate.Set(this.collictionBtn1.onClick, this.OnCollectionBtnClick);
         EventDelegate.Set(this.yesBtn.onClick, this.OnYesBtnClick);
         EventDelegate.Set(this.NoBtn.onClick, this.OnNoBtnClick);
         EventDelegate.Set(this.CloseBtn.onClick, this.OnCloseBtnClick);
@@ -67,7 +67,7 @@ public class CurAds : MonoBehaviour
         jo.Call("goToSpider");
     }
 
-    public void OnCollictionBtnClick()
+    public void OnCollectionBtnClick()
     {
         if (GameControl.gameControl.ads_type == 1)
         {

@@ -32,7 +32,7 @@ public class DealCardsAni : MonoBehaviour
         this.cardDeck = cardDeck;
         this.cardAnchorList = cardAnchorList;
         this.round = round;
-        StartCoroutine(DoDeal2());
+        StartCoroutine(DoDeal());
     }
 
     private void MoveCard(CardSlot sourceSlot, CardBase card)
@@ -47,7 +47,7 @@ public class DealCardsAni : MonoBehaviour
         sourceSlot.AddCards(cardList);
     }
 
-    private IEnumerator DoDeal2()
+    private IEnumerator DoDeal()
     {
         int baseDepth = 200;
         int times = 0;

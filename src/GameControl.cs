@@ -661,7 +661,7 @@ public class GameControl : MonoBehaviour
         uiBottom.ShowDailyTips(!Singleton<DataDaily>.Instance.Solved(today.Year, today.Month, today.Day));
     }
 
-    public void ShowDialyBtnTip(bool show, int index)
+    public void ShowDailyBtnTip(bool show, int index)
     {
         uiBottom.ShowDailyTips(show);
     }
@@ -679,7 +679,7 @@ public class GameControl : MonoBehaviour
         uiDaily3.ShowUIDailyWinCrownAni(dailyStatus);
     }
 
-    public void SignInGogolePlus()
+    public void SignInGooglePlus()
     {
         PlayGamesSignIn.Authenticate((bool success) =>
         {

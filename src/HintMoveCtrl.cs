@@ -172,16 +172,16 @@ public class HintMoveCtrl
             {
                 Vector3 position = movePosition[i];
                 CardBase card = cardList[i];
-                Vector3 cardPostion = card.GetPosition();
+                Vector3 cardPosition = card.GetPosition();
                 if (speed == 0)
                 {
-                    float distance = Vector3.Distance(cardPostion, position);
+                    float distance = Vector3.Distance(cardPosition, position);
                     // Speed is fixed once, from the first card's distance, and reset by Clear.
                     // Every hint takes about 128/300 ≈ 0.43 s; a distance of 256 gives speed 600.
                     speed = 300.0f * distance / 128.0f;
                 }
                 float step = speed * Time.deltaTime;
-                card.SetPosition(Vector3.MoveTowards(cardPostion, position, step));
+                card.SetPosition(Vector3.MoveTowards(cardPosition, position, step));
                 // MoveTowards never overshoots and returns the exact target when within one step,
                 // so this equality check does end.
                 if (card.GetPosition() != position)

@@ -256,16 +256,16 @@ public class MoveCardCtrl
             {
                 Vector3 position = movePosition[i];
                 CardBase card = cardList[i];
-                Vector3 cardPostion = card.GetPosition();
+                Vector3 cardPosition = card.GetPosition();
                 if (hintSpeed == 0)
                 {
-                    float distance = Vector3.Distance(cardPostion, position);
+                    float distance = Vector3.Distance(cardPosition, position);
                     // Speed is fixed from the first card's distance, so the hint always takes
                     // about 128/100 = 1.28 s. It resets to 0 in Clear.
                     hintSpeed = 100.0f * distance / 128.0f;
                 }
                 float step = hintSpeed * Time.deltaTime;
-                card.SetPosition(Vector3.MoveTowards(cardPostion, position, step));
+                card.SetPosition(Vector3.MoveTowards(cardPosition, position, step));
                 if (card.GetPosition() != position)
                 {
                     isMoveFin = false;
@@ -302,7 +302,7 @@ public class MoveCardCtrl
             {
                 Vector3 position = movePosition[i];
                 CardBase card = cardList[i];
-                Vector3 cardPostion = card.GetPosition();
+                Vector3 cardPosition = card.GetPosition();
                 // Only polls for arrival; the motion itself was started by CardBase.MoveTo.
                 if (card.GetPosition() != position)
                 {
@@ -336,7 +336,7 @@ public class MoveCardCtrl
                 // Indexes cardList by target index, relying on GetEmptyPosition returning one
                 // position per card.
                 CardBase card = cardList[i];
-                Vector3 cardPostion = card.GetPosition();
+                Vector3 cardPosition = card.GetPosition();
                 if (card.GetPosition() != position)
                 {
                     isMoveFin = false;

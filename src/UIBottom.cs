@@ -214,7 +214,7 @@ public class UIBottom : MonoBehaviour
     /// </summary>
     private void OnGooglePlusBtn()
     {
-        GameControl.gameControl.SignInGogolePlus();
+        GameControl.gameControl.SignInGooglePlus();
     }
 
     private void OnAdsBtnClick()

@@ -68,8 +68,8 @@ public class UIGameWin : MonoBehaviour
         uiMoves.text = "0";
 
         EventDelegate.Set(uiNewGameBtn.onClick, OnNewGameBtn);
-        EventDelegate.Set(uiConformBtn.onClick, OnConfrimBtn);
-        EventDelegate.Set(uiConformBtn_daily.onClick, OnConfrimBtn);
+        EventDelegate.Set(uiConformBtn.onClick, OnConfirmBtn);
+        EventDelegate.Set(uiConformBtn_daily.onClick, OnConfirmBtn);
 
         playingAni = false;
     }
@@ -117,7 +117,7 @@ public class UIGameWin : MonoBehaviour
         }
     }
 
-    void OnConfrimBtn()
+    void OnConfirmBtn()
     {
         if(playingAni)
         {
@@ -360,7 +360,7 @@ public class UIGameWin : MonoBehaviour
     IEnumerator PlayCrownAni(int index)
     {
         yield return new WaitForSeconds(2);
-        GameControl.gameControl.ShowDialyBtnTip(true, 0);
+        GameControl.gameControl.ShowDailyBtnTip(true, 0);
         GameControl.gameControl.ShowUIDailyWinCrownAni(index);
     }
 
@@ -386,6 +386,6 @@ public class UIGameWin : MonoBehaviour
     /// </summary>
     public void OnEscapeKeyDown()
     {
-        OnConfrimBtn();
+        OnConfirmBtn();
     }
 }
