@@ -59,7 +59,7 @@ public static class Scenes
                 }
                 int n;
                 counts.TryGetValue(c.GetType().Name + "." + f.Name, out n);
-                IList list = t.IsArray ? (IList)Array.CreateInstance(e, n) : (IList)Activator.CreateInstance(t);
+                IList list = t.IsArray ? Array.CreateInstance(e, n) : (IList)Activator.CreateInstance(t);
                 for (int i = 0; i < n; i++)
                 {
                     object part = Part(c.transform, f.Name + (i + 1), e);

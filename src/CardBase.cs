@@ -173,7 +173,7 @@ public class CardBase : MonoBehaviour {
 
 		int manualHeight = NGUITools.FindInParents<UIRoot>(gameObject).manualHeight;
 		int realHeight = Screen.height;
-		scaleDiff = (float)manualHeight/(float)realHeight;		
+		scaleDiff = (float)manualHeight/realHeight;		
 	}
 
 	public void Show(bool show){
@@ -193,8 +193,7 @@ public class CardBase : MonoBehaviour {
 	/// added to the slot's stack.
 	/// </summary>
 	public CardBase Duplicate(){
-		CardBase newCard;
-		newCard = CardBase.Create(transform.parent);
+		CardBase newCard = CardBase.Create(transform.parent);
 		newCard.SetPosition(transform.localPosition);
 		newCard.SetCard(suit, rank, flip);
 		newCard.SetSlot(slot);

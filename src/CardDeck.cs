@@ -89,8 +89,7 @@ public class CardDeck : CardSlot {
 
 			List<CardBase> cards = new List<CardBase>();
 			for(int i=0; i<changeNum; i++){
-				CardBase c = cardStack [i];
-				cards.Add(c);
+				cards.Add(cardStack [i]);
 			}
 			// Cards are taken from the front, matching GetTopCard's index 0.
 			cardStack.RemoveRange(0, changeNum);

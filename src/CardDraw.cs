@@ -94,15 +94,13 @@ public class CardDraw : CardSlot {
 		if(cardStack.Count > 0){
 			CardBase card1 = cardStack[cardStack.Count - 1];
 			cards.Add(card1);
-			Vector3 pos1 = rightSlot;
-			positions.Add(pos1);
+			positions.Add(rightSlot);
 		}
 
 		if(cardStack.Count > 1){
 			CardBase card2 = cardStack[cardStack.Count - 2];
 			cards.Add(card2);
-			Vector3 pos2 = centerSlot;
-			positions.Add(pos2);
+			positions.Add(centerSlot);
 		}
 
 		if(cards.Count > 0 && positions.Count > 0){
@@ -139,7 +137,6 @@ public class CardDraw : CardSlot {
 	}
 	
 	public override void Refresh(){
-		Vector3 sp = transform.localPosition;
 		for(int i=0;i<cardStack.Count;i++){
 			CardBase card = cardStack[i];
 			card.SetDepth(baseDepth + i);
@@ -232,17 +229,14 @@ public class CardDraw : CardSlot {
 	}
 
 	public Vector3 getLeftPosition(){
-		Vector3 leftPosition = leftSlot;
-		return leftPosition;
+		return leftSlot;
 	}
 
 	public Vector3 getCenterPosition(){
-		Vector3 centerPosition = centerSlot;
-		return centerPosition;
+		return centerSlot;
 	}
 
 	public Vector3 getRightPosition(){
-		Vector3 rightPosition = rightSlot;
-		return rightPosition;
+		return rightSlot;
 	}
 }

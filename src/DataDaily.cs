@@ -63,16 +63,13 @@ public class DataDaily : Singleton<DataDaily>
     //功能: 获得指定日期的关卡
     public int GetIndex(int year, int month, int day)
     {
-        int rtn = -1;
-        // This key is built inline but matches the format that GetKeyName produces.
-        string key = year + "_" + month;
+        string key = GetKeyName(year, month);
         if (!CacheMonthData(year, month))
         {
             InitMonthData(year, month);
         }
         List<int> current = cachedScores[key];
-        rtn = current[day -1];
-        return rtn;
+        return current[day -1];
     }
 
     //功能: 生成key

@@ -114,8 +114,7 @@ public class HintMoveCtrl
     {
         // These are milliseconds of local wall-clock time; only differences against tickCount
         // matter.
-        Int64 retval = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-        return retval;
+        return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
     }
 
     //------------------------------------------

@@ -302,7 +302,6 @@ public class MoveCardCtrl
             {
                 Vector3 position = movePosition[i];
                 CardBase card = cardList[i];
-                Vector3 cardPosition = card.GetPosition();
                 // Only polls for arrival; the motion itself was started by CardBase.MoveTo.
                 if (card.GetPosition() != position)
                 {
@@ -336,7 +335,6 @@ public class MoveCardCtrl
                 // Indexes cardList by target index, relying on GetEmptyPosition returning one
                 // position per card.
                 CardBase card = cardList[i];
-                Vector3 cardPosition = card.GetPosition();
                 if (card.GetPosition() != position)
                 {
                     isMoveFin = false;

@@ -17,8 +17,7 @@ public class MoveHistory : Singleton<MoveHistory>
 
     public string ToJsonString()
     {
-        string result = JsonConvert.SerializeObject(moveList);
-        return result;
+        return JsonConvert.SerializeObject(moveList);
     }
 
     //------------------------------------------

@@ -96,9 +96,6 @@ public class MoveRule : Singleton<MoveRule>
         {
             if (!sourceSlot.EqualTo(site) && site.CanDropCard(sourceCard))
             {
-                List<CardBase> cardList = new List<CardBase>();
-                cardList.Add(card);
-
                 targetSlot = site;
 
                 return true;
@@ -115,9 +112,6 @@ public class MoveRule : Singleton<MoveRule>
         {
             if (!sourceSlot.EqualTo(site) && site.CanDropCard(sourceCard))
             {
-                List<CardBase> cardList = new List<CardBase>();
-                cardList.Add(card);
-
                 targetSlot = site;
 
                 return true;
@@ -143,7 +137,6 @@ public class MoveRule : Singleton<MoveRule>
                 if (!sourceSlot.EqualTo(site) && site.CanDropCard(sourceCard))
                 {
                     targetSlot = site;
-                    List<Vector3> targetPositionList = targetSlot.GetEmptyPosition(cardList.Count);
                     return true;
                 }
             }
@@ -157,7 +150,6 @@ public class MoveRule : Singleton<MoveRule>
                 if (!sourceSlot.EqualTo(anchor) && anchor.CanDropCard(sourceCard))
                 {
                     targetSlot = anchor;
-                    List<Vector3> targetPositionList = targetSlot.GetEmptyPosition(cardList.Count);
                     return true;
                 }
             }
@@ -184,7 +176,6 @@ public class MoveRule : Singleton<MoveRule>
                 if (!sourceSlot.EqualTo(site) && site.CanDropCard(sourceCard))
                 {
                     targetSlot = site;
-                    List<Vector3> targetPositionList = targetSlot.GetEmptyPosition(cardList.Count);
                     return true;
                 }
             }
@@ -197,7 +188,6 @@ public class MoveRule : Singleton<MoveRule>
                 if (!sourceSlot.EqualTo(anchor) && anchor.CanDropCard(sourceCard))
                 {
                     targetSlot = anchor;
-                    List<Vector3> targetPositionList = targetSlot.GetEmptyPosition(cardList.Count);
                     return true;
                 }
             }
@@ -223,7 +213,6 @@ public class MoveRule : Singleton<MoveRule>
                 if (!sourceSlot.EqualTo(site) && site.CanDropCard(sourceCard))
                 {
                     targetSlot = site;
-                    List <Vector3> targetPositionList = targetSlot.GetEmptyPosition(cardList.Count);
                     return true;
                 }
             }

@@ -46,8 +46,7 @@ public class ScoreStats : Singleton<ScoreStats>
     {
         // Single-digit months and days are not zero-padded. Stored dates are matched by string
         // equality, so every writer must use this exact format.
-        string date = DateTime.Now.ToString("yyyy-M-d");
-        return date;
+        return DateTime.Now.ToString("yyyy-M-d");
     }
     
     //--------------------------------------

@@ -54,7 +54,7 @@ public class Stats : Singleton<Stats>
 
     private void UpdateTime()
     {
-        int total = Utils.GetUnixTime(); ;
+        int total = Utils.GetUnixTime();
         total = total - startTime;
         total = total + timeElapse;
 

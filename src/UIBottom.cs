@@ -173,17 +173,14 @@ public class UIBottom : MonoBehaviour
     private void OnHintBtnClick()
     {
         GameControl.gameControl.ShowHint();
-        GameControl.GameType gameType = GameControl.gameControl.gameType;
-        DateTime dateTime = GameControl.gameControl.gameDateTime;
         Singleton<FireBaseStats>.Instance.SendEvent("Game", "Button", "ShowHint");
 
     }
 
     public void OnVideoBtnClick()
     {
-        int HelpNum = Singleton<AdSdk>.Instance.helpCount;
         // Free rescue moves are used first; with none left the video panel is shown instead.
-        if (HelpNum > 0)
+        if (Singleton<AdSdk>.Instance.helpCount > 0)
         {
             GameControl.gameControl.RescueMove();
         }
@@ -203,8 +200,6 @@ public class UIBottom : MonoBehaviour
     private void OnUndoBtnClick()
     {
         GameControl.gameControl.UndoMove();
-        GameControl.GameType gameType = GameControl.gameControl.gameType;
-        DateTime dateTime = GameControl.gameControl.gameDateTime;
         Singleton<FireBaseStats>.Instance.SendEvent("Game", "Button", "ShowUndo");
 
     }

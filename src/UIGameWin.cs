@@ -86,7 +86,6 @@ public class UIGameWin : MonoBehaviour
 
         GameControl.gameControl.ShowTable(true);
 
-        System.DateTime gameDateTime = GameControl.gameControl.gameDateTime;
         GameControl.GameType gameType = GameControl.gameControl.gameType;
 
         if(gameType == GameControl.GameType.normal)
