@@ -1,4 +1,4 @@
-// Rules the jobs rest on: where a card may go, scoring and undo records, per-game and lifetime
+// Rules the game rests on: where a card may go, scoring and undo records, per-game and lifetime
 // statistics, the score board's tables, the daily calendar's data, settings, the debug deal's
 // parser and the saved game.
 using System;

@@ -1,4 +1,4 @@
-// Jobs 13-29 (screens, bottom bar, Escape, notices, other scenes), then faults they rest on.
+// The screens, bottom bar, Escape, notices and other scenes, then faults they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,7 +49,7 @@ public class ScreenTests
     static bool Active(string path) => GameObject.Find(path) != null;
 
     [Fact]
-    public void Job13_OptionsSaveTogglesAndPickersAndRestyleTheTable()
+    public void OptionsSaveTogglesAndPickersAndRestyleTheTable()
     {
         try
         {
@@ -83,7 +83,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job14_DailyCalendarPagesSelectsAndStartsALevel()
+    public void DailyCalendarPagesSelectsAndStartsALevel()
     {
         DateTime prev = Today.AddMonths(-1);
         // The month before: level one of its 1st is done.
@@ -130,7 +130,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job15_DailyWinCrownsTheDay()
+    public void DailyWinCrownsTheDay()
     {
         using (Game g = new Game(prefs: NearWin(true)))
         {
@@ -149,7 +149,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job16_ScoreBoardListsTodayAndSevenDaysAndTheTip()
+    public void ScoreBoardListsTodayAndSevenDaysAndTheTip()
     {
         using (Game g = new Game(prefs: Scores()))
         {
@@ -174,7 +174,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job17_SevenDayChallengeShowsCrownsHistoryAndTabs()
+    public void SevenDayChallengeShowsCrownsHistoryAndTabs()
     {
         using (Game g = new Game(prefs: Scores()))
         {
@@ -191,7 +191,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job18_StatisticsShowTotalsByModeAndReset()
+    public void StatisticsShowTotalsByModeAndReset()
     {
         var draw1 = new { gamePlayed = 4, gameWon = 2, winningStreak = 1, bestMoves = 90, bestScore = 700, bestTime = 125, cumulativeScore = 1500 };
         var draw3 = new { gamePlayed = 2, gameWon = 1, winningStreak = 0, bestMoves = 80, bestScore = 600, bestTime = 200, cumulativeScore = 600 };
@@ -209,7 +209,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job19_DailyNoticeShowsOnceADayAndPlayOpensTheCalendar()
+    public void DailyNoticeShowsOnceADayAndPlayOpensTheCalendar()
     {
         string prefs;
         using (Game g = new Game())
@@ -227,7 +227,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job20_BottomBarSlidesShowsTipsFlashesAndCrossPromotes()
+    public void BottomBarSlidesShowsTipsFlashesAndCrossPromotes()
     {
         using (Game g = new Game(prefs: NearWin(false)))
         {
@@ -259,7 +259,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job21_EscapeClosesDialogsElseOffersExitWithCrossPromotion()
+    public void EscapeClosesDialogsElseOffersExitWithCrossPromotion()
     {
         using (Game g = new Game())
         {
@@ -288,7 +288,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job22_PushedNoticeShowsItsTextAndGoLeadsWhereItSays()
+    public void PushedNoticeShowsItsTextAndGoLeadsWhereItSays()
     {
         foreach (string where in new[] { "dayDaily", "setting", "mainGame" })
         {
@@ -308,7 +308,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job23_LocalNotificationsOnExitAndTheWinCancel()
+    public void LocalNotificationsOnExitAndTheWinCancel()
     {
         using (Game g = new Game())
         {
@@ -335,7 +335,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job24_DebugDealLaysTheColumnsExactly()
+    public void DebugDealLaysTheColumnsExactly()
     {
         using (Game g = new Game())
         {
@@ -345,7 +345,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job25_LoadingSpinsThenLoadsMain()
+    public void LoadingSpinsThenLoadsMain()
     {
         using (Game g = new Game("loading"))
         {
@@ -360,7 +360,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job26_GameChooserLoadsSolitaireAndReportsMissingScenes()
+    public void GameChooserLoadsSolitaireAndReportsMissingScenes()
     {
         using (Game g = new Game("menu"))
         {
@@ -380,7 +380,7 @@ public class ScreenTests
 
     // 18000 frames of the main scene: some 17 s.
     [Fact]
-    public void Job27_FpsReportAfterTenHalfMinuteSamples()
+    public void FpsReportAfterTenHalfMinuteSamples()
     {
         using (Game g = new Game())
         {
@@ -396,7 +396,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job28_SpriteAnimationPlaysEveryFourSeconds()
+    public void SpriteAnimationPlaysEveryFourSeconds()
     {
         using (Game g = new Game())
         {
@@ -412,7 +412,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Job29_ViewportCameraFollowsTheTableCorners()
+    public void ViewportCameraFollowsTheTableCorners()
     {
         using (Game g = new Game())
         {
@@ -428,7 +428,7 @@ public class ScreenTests
         }
     }
 
-    // Faults the jobs rest on.
+    // Faults they rest on.
 
     // A resumed game's cards answer taps: each card's Start runs before the slots first lay them out.
     [Fact]

@@ -1,4 +1,4 @@
-// The main scene's table, jobs 1-12 of the design: deal, stock, tap, drag, undo, hint, rescue,
+// The main scene's table: deal, stock, tap, drag, undo, hint, rescue,
 // labels, win, restart, save/resume and landscape; then faults in the branches they rest on.
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -79,10 +79,10 @@ public class TableTests
         g.Run("click KD");
     }
 
-    /*************************** jobs 1-12 ***************************/
+    /*************************** what the table does ***************************/
 
     [Fact]
-    public void Job1_NewDealAtLaunch_FromGameMenu_AndFromScoreBoard()
+    public void NewDealAtLaunch_FromGameMenu_AndFromScoreBoard()
     {
         using (Game g = new Game())
         {
@@ -112,7 +112,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job2_StockDrawsOneOrThreeByDrawMode_EmptyStockTurnsWasteBack()
+    public void StockDrawsOneOrThreeByDrawMode_EmptyStockTurnsWasteBack()
     {
         using (Game g = new Game())
         {
@@ -138,7 +138,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job3_TapMovesCardWhereItFits_ElseShakesWithErrorSound()
+    public void TapMovesCardWhereItFits_ElseShakesWithErrorSound()
     {
         using (Game g = new Game())
         {
@@ -160,7 +160,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job4_DragOntoPile_RefusedDropSpringsBack()
+    public void DragOntoPile_RefusedDropSpringsBack()
     {
         using (Game g = new Game())
         {
@@ -183,7 +183,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job5_UndoPutsCardsAndScoreBack()
+    public void UndoPutsCardsAndScoreBack()
     {
         using (Game g = new Game())
         {
@@ -198,7 +198,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job6_HintMovesDuplicateUnderUIHint_ThenRemovesIt()
+    public void HintMovesDuplicateUnderUIHint_ThenRemovesIt()
     {
         using (Game g = new Game())
         {
@@ -228,7 +228,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job7_VideoButtonPromptsVideo_ThenRescueMovesACardHome()
+    public void VideoButtonPromptsVideo_ThenRescueMovesACardHome()
     {
         using (Game g = new Game())
         {
@@ -254,7 +254,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job8_ScoreMovesAndTimeLabels()
+    public void ScoreMovesAndTimeLabels()
     {
         using (Game g = new Game())
         {
@@ -274,7 +274,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job9_WinShowsScreen_RecordsStats_AndCrownOnConfirm()
+    public void WinShowsScreen_RecordsStats_AndCrownOnConfirm()
     {
         using (Game g = new Game())
         {
@@ -299,7 +299,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job1_WinScreenNewGame_DealsAgain()
+    public void WinScreenNewGame_DealsAgain()
     {
         using (Game g = new Game())
         {
@@ -315,7 +315,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job10_RestartDealsTheSameDealAgain()
+    public void RestartDealsTheSameDealAgain()
     {
         using (Game g = new Game(debugDeal: false))
         {
@@ -330,7 +330,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job11_UnfinishedGameIsSavedAndResumed()
+    public void UnfinishedGameIsSavedAndResumed()
     {
         string path, before;
         using (Game g = new Game())
@@ -353,7 +353,7 @@ public class TableTests
     }
 
     [Fact]
-    public void Job12_LandscapeTakesThePiles_PlaysThere_UndoMapsSlots()
+    public void LandscapeTakesThePiles_PlaysThere_UndoMapsSlots()
     {
         using (Game g = new Game())
         {
@@ -381,7 +381,7 @@ public class TableTests
         }
     }
 
-    /*************************** branches the jobs rest on ***************************/
+    /*************************** branches it rests on ***************************/
 
     [Fact]
     public void Undo_OfDrawOfThreeAndOfRecycle_RestoresOrder()
