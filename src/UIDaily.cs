@@ -584,10 +584,9 @@ public class UIDaily : UIDialog {
 
         int days = DateTime.Today.Day;
         int count = DateTime.DaysInMonth(year, month);
-        DateTime dt = new DateTime(year, month, 1);
         // DayOfWeek counts Sunday as 0, so columns run Sunday to Saturday.
-        int offset = (int)(dt.DayOfWeek);
-        int firstdataindex = 0;
+        int offset = (int)(mdt.DayOfWeek);
+        int cellIndex = 0;
         int last = offset + count;
         int todayindex = offset + days - 1;
         // Only the month number is compared, with no year check. In a month other than the current
@@ -606,13 +605,13 @@ public class UIDaily : UIDialog {
         {
             for (int j = 0; j < 7; j++)
             {
-                firstdataindex = i * 7 + j;     //0-41
+                cellIndex = i * 7 + j;     //0-41
 
-                UIDate daily = this.dateList[firstdataindex];
+                UIDate daily = this.dateList[cellIndex];
 
                 // Maps a cell to a day of the month, e.g. with offset 3 cell 3 is day 1.
-                int day = firstdataindex + 1 - offset;
-                if (firstdataindex < offset || firstdataindex >= last)
+                int day = cellIndex + 1 - offset;
+                if (cellIndex < offset || cellIndex >= last)
                 {
                     daily.Show(false);
                 }
@@ -623,10 +622,10 @@ public class UIDaily : UIDialog {
                     bool newday = false;
                     if (month == DateTime.Today.Month)   //本月
                     {
-                        daily.Set(year, month, day, false, false, false, false, firstdataindex <= todayindex);
+                        daily.Set(year, month, day, false, false, false, false, cellIndex <= todayindex);
 
                         // Future days this month cannot be clicked and get no crown lookup.
-                        if (firstdataindex > todayindex)
+                        if (cellIndex > todayindex)
                         {
                             daily.SetClickable(false);
                             continue;

@@ -13,8 +13,7 @@ public class UIDaily2Item : MonoBehaviour {
 		go.transform.parent = parent;
 		go.transform.localScale = Vector3.one;
 		go.transform.localPosition = Vector3.zero;
-		UIDaily2Item item = go.GetComponent<UIDaily2Item> ();
-		return item;
+		return go.GetComponent<UIDaily2Item> ();
 	}
 
 	public void SetNum (int index) {
