@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// Bottom toolbar: wires the buttons to game actions, reports button events to Firebase and slides
